@@ -579,7 +579,7 @@ public class ChooseSmashy : MonoBehaviour {
 	}
 	public void xout () {
 		if(!locked) {
-			if(GameManager.smashyhearts[GameManager.currentSmashy] > 0) {
+			if(GameManager.smashyhearts[mysmashy] > 0) {
 				GameManager.currentSmashy = mysmashy;
 			} else {
 				GameManager.currentSmashy = 0;

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class Trampoline : MonoBehaviour {
+
+	public static float killspeed;
+}
