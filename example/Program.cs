@@ -95,11 +95,12 @@ public static class Program {
 		bool open = GameObject.Find("ChooseSmashy") != null;
 		if (words[0] == "swipe" && open) {
 			// the finger moves up to 20 pixels a frame, then the slider comes to rest
-			float pixels = float.Parse(words[1]);
-			for (float left = pixels; left != 0; left -= Input.touch.deltaPosition.x) {
+			for (float pixels = float.Parse(words[1]); pixels != 0; ) {
+				float step = Math.Clamp(pixels, -20, 20);
 				Input.touchCount = 1;
-				Input.touch = new Touch { phase = TouchPhase.Moved, deltaPosition = new Vector2(Math.Clamp(left, -20, 20), 0) };
+				Input.touch = new Touch { phase = TouchPhase.Moved, deltaPosition = new Vector2(step, 0) };
 				MonoBehaviour.RunFrame();
+				pixels -= step;
 			}
 			Frames(3);
 			return;
