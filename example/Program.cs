@@ -92,7 +92,7 @@ public static class Program {
 
 	public static void Do(string line) {
 		string[] words = line.Trim().Split(' ');
-		bool open = GameObject.Find("ChooseSmashy") != null;
+		bool open = MenuOpen();
 		if (words[0] == "swipe" && open) {
 			// the finger moves up to 20 pixels a frame, then the slider comes to rest
 			for (float pixels = float.Parse(words[1]); pixels != 0; ) {
@@ -130,9 +130,13 @@ public static class Program {
 		}
 	}
 
+	public static bool MenuOpen() {
+		return GameObject.Find("ChooseSmashy") != null;
+	}
+
 	static void Show() {
 		int i = GameManager.currentSmashy;
-		if (GameObject.Find("ChooseSmashy") == null) {
+		if (!MenuOpen()) {
 			Console.WriteLine("== menu closed: " + GameManager.smashies[i] + " in play, balls " + LevelManager.instance.balls + ", coins " + GameManager.coins);
 			return;
 		}

@@ -31,10 +31,6 @@ public class ChooserTests {
 		chooser = Program.chooser;
 	}
 
-	static bool Open() {
-		return GameObject.Find("ChooseSmashy") != null;
-	}
-
 	string Look(int slot) {
 		return chooser.slider.GetChild(slot).GetComponent<MeshRenderer>().material.name;
 	}
@@ -95,7 +91,7 @@ public class ChooserTests {
 	public void Choosing_spawns_the_ball_saves_and_closes_the_menu() {
 		Load(0);
 		Program.Do("tap pressButton");
-		Assert.False(Open());
+		Assert.False(Program.MenuOpen());
 		Assert.Equal(1, LevelManager.instance.balls);
 		Assert.True(GUIManager.instance.tutorialWindow.activeSelf);
 		Assert.False(LevelManager.instance.active);
@@ -111,7 +107,7 @@ public class ChooserTests {
 		Load(2);
 		Program.Do("swipe -400");
 		Program.Do("escape");
-		Assert.False(Open());
+		Assert.False(Program.MenuOpen());
 		Assert.Equal(2, GameManager.currentSmashy);
 		Assert.Equal(1, LevelManager.instance.balls);
 		Assert.Equal(0, GUIManager.instance.fader.color.a);
@@ -162,12 +158,12 @@ public class ChooserTests {
 	public void Buying_all_unlocks_all_and_chooses_only_when_paid() {
 		Load(0);
 		Program.Do("buyall");
-		Assert.True(Open());
+		Assert.True(Program.MenuOpen());
 		Assert.Equal(1, GameManager.unlockedsmashies.Count(u => u));
 		Comm.paid = true;
 		Program.Do("buyall");
 		Assert.All(GameManager.unlockedsmashies, Assert.True);
-		Assert.False(Open());
+		Assert.False(Program.MenuOpen());
 	}
 
 	[Fact]
@@ -204,12 +200,12 @@ public class ChooserTests {
 		Load(0);
 		Program.Do("tap pressCOIN");
 		Assert.Equal(0, GameManager.smashyhearts[0]);
-		Assert.True(Open());
+		Assert.True(Program.MenuOpen());
 		Program.Do("coins 6");
 		Program.Do("tap pressCOIN");
 		Assert.Equal(5, GameManager.coins);
 		Assert.Equal(3, GameManager.smashyhearts[0]);
-		Assert.False(Open());
+		Assert.False(Program.MenuOpen());
 		Assert.Equal(1, LevelManager.instance.balls);
 	}
 
@@ -237,7 +233,7 @@ public class ChooserTests {
 		Assert.True(ChooseSmashy.locked);
 		Assert.True(GUIManager.instance.tutorialDunky.activeSelf);
 		Program.Do("escape");
-		Assert.True(Open());
+		Assert.True(Program.MenuOpen());
 	}
 
 	[Fact]
