@@ -132,14 +132,23 @@ namespace UnityEngine {
 	}
 
 	public static class Resources {
+		// assets are loaded once, as in Unity
+		static Dictionary<string, object> loaded = new Dictionary<string, object>();
+
 		// the blank placeholders shipped under Resources/<path>, in name order
 		public static Object[] LoadAll(string path) {
-			return Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "Resources", path)).OrderBy(f => f, StringComparer.Ordinal)
-				.Select(f => new GameObject(Path.GetFileNameWithoutExtension(f))).ToArray();
+			if (!loaded.ContainsKey(path)) {
+				loaded[path] = Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "Resources", path)).OrderBy(f => f, StringComparer.Ordinal)
+					.Select(f => new GameObject(Path.GetFileNameWithoutExtension(f))).ToArray();
+			}
+			return (Object[])loaded[path];
 		}
 
 		public static T GetBuiltinResource<T>(string path) where T : Object, new() {
-			return new T { name = Path.GetFileNameWithoutExtension(path) };
+			if (!loaded.ContainsKey(path)) {
+				loaded[path] = new T { name = Path.GetFileNameWithoutExtension(path) };
+			}
+			return (T)loaded[path];
 		}
 
 		public static Object[] FindObjectsOfTypeAll(Type type) {
