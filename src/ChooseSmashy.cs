@@ -64,16 +64,13 @@ public class ChooseSmashy : MonoBehaviour {
 		if(LevelManager.instance != null)
 			LevelManager.instance.active = false;
 		instance = this;
-		Transform t = gameObject.transform;
-		GameObject gameObj = t.FindChild("Canvas").gameObject;
-		t = gameObj.transform.Find("Button/Text 1");
-		Text text1 = t.GetComponent<Text>();
+		Transform canvas = transform.FindChild("Canvas");
+		Text text1 = canvas.Find("Button/Text 1").GetComponent<Text>();
 		text1.font =  Resources.GetBuiltinResource<Font>("Arial.ttf");
-		Text text2 = gameObj.transform.Find("Share/Text 1").GetComponent<Text>();
+		Text text2 = canvas.Find("Share/Text 1").GetComponent<Text>();
 		text2.font = Resources.GetBuiltinResource<Font>("Arial.ttf");
 		text1.text="使用";
-		Transform t2 = gameObj.transform.Find("X");
-		t2.transform.position = new Vector3 (-2.5f, 5.8f, -0.86f);
+		canvas.Find("X").position = new Vector3 (-2.5f, 5.8f, -0.86f);
 		Debug.Log("====>ChooseSmashy.awake");
 	}
 	void Start () {
@@ -125,7 +122,7 @@ public class ChooseSmashy : MonoBehaviour {
 			if(!GameManager.unlockedsmashies[GameManager.reversesort[counter]] ||
 			   LevelManager.RELAY_MODE && LevelManager.RELAY_DEAD[GameManager.reversesort[counter]]) {
 				if(counter != 11) {
-					MeshRenderer[] meshes = t.transform.GetComponentsInChildren<MeshRenderer>();
+					MeshRenderer[] meshes = t.GetComponentsInChildren<MeshRenderer>();
 					if (meshes.Length != 0) {
 						for (int k = 0; k < meshes.Length; k++){
 							int size = meshes[k].materials.Length;
@@ -137,7 +134,7 @@ public class ChooseSmashy : MonoBehaviour {
 						}
 					}
 					
-					SkinnedMeshRenderer[] meshess = t.transform.GetComponentsInChildren<SkinnedMeshRenderer>();
+					SkinnedMeshRenderer[] meshess = t.GetComponentsInChildren<SkinnedMeshRenderer>();
 					if (meshess.Length != 0) {
 						for (int k = 0; k < meshess.Length; k++){
 							int size = meshess[k].materials.Length;
@@ -149,14 +146,14 @@ public class ChooseSmashy : MonoBehaviour {
 						}
 					}
 				}
-				Animator[] anims = t.transform.GetComponentsInChildren<Animator>();
+				Animator[] anims = t.GetComponentsInChildren<Animator>();
 				if (anims.Length != 0) {
 					for (int j = 0; j < anims.Length; j++){
 						anims[j].speed = 0;
 					}
 				}
 			} else if(GameManager.smashyhearts[GameManager.reversesort[counter]] <= 0) {
-				Animator[] anims = t.transform.GetComponentsInChildren<Animator>();
+				Animator[] anims = t.GetComponentsInChildren<Animator>();
 				if (anims.Length != 0) {
 					for (int j = 0; j < anims.Length; j++){
 						anims[j].speed = 0;
@@ -174,8 +171,7 @@ public class ChooseSmashy : MonoBehaviour {
 				xout();
 			}
 			if(Input.touchCount > 0 && Input.GetTouch(0).phase == TouchPhase.Moved) {
-				Touch touchtemp = Input.GetTouch(0);
-				float xspeed = touchtemp.deltaPosition.x;
+				float xspeed = Input.GetTouch(0).deltaPosition.x;
 				sliderrigid.AddForce(new Vector2(xspeed*Time.deltaTime*50,0));
 				sliderrigid.drag = friction;
 			} else {
@@ -475,8 +471,7 @@ public class ChooseSmashy : MonoBehaviour {
 				flavor.text = "你可以试用 "+GameManager.smashies[GameManager.trialSmashy]+" 直到游戏胜利!";
 			}
 			
-			Font f=Resources.GetBuiltinResource<Font>("Arial.ttf");
-			flavor.font=f;
+			flavor.font=Resources.GetBuiltinResource<Font>("Arial.ttf");
 		}
 	}
 	
@@ -874,7 +869,7 @@ public class ChooseSmashy : MonoBehaviour {
 			int deadSmashies = GameManager.getSmashiesDead();
 			string eventName = "ReviveSmashyPressed";
 			Dictionary<string, object> props = new Dictionary<string, object>();
-			props.Add("Smashy", string.Empty+GameManager.smashies[GameManager.currentSmashy]);
+			props.Add("Smashy", GameManager.smashies[GameManager.currentSmashy]);
 			props.Add("Coins", GameManager.coins);
 			props.Add("Alive Smashies", aliveSmashies);
 			props.Add("Dead Smashies", deadSmashies);
