@@ -134,15 +134,15 @@ public class ChooseSmashy : MonoBehaviour {
 						}
 					}
 					
-					SkinnedMeshRenderer[] meshess = t.GetComponentsInChildren<SkinnedMeshRenderer>();
-					if (meshess.Length != 0) {
-						for (int k = 0; k < meshess.Length; k++){
-							int size = meshess[k].materials.Length;
+					SkinnedMeshRenderer[] skinnedMeshes = t.GetComponentsInChildren<SkinnedMeshRenderer>();
+					if (skinnedMeshes.Length != 0) {
+						for (int k = 0; k < skinnedMeshes.Length; k++){
+							int size = skinnedMeshes[k].materials.Length;
 							Material[] mats = new Material[size];
 							for (int j = 0; j < size; j++){
 								mats[j] = greyout;
 							}
-							meshess[k].materials = mats;
+							skinnedMeshes[k].materials = mats;
 						}
 					}
 				}
@@ -884,10 +884,10 @@ public class ChooseSmashy : MonoBehaviour {
 				t.GetComponent<Animation>().Play ();
 			
 			}
-			Animator[] temp = centerObject.transform.GetComponentsInChildren<Animator>();
-			if (temp.Length != 0) {
-				for (int i = 0; i < temp.Length; i++){
-					temp[i].speed = 1;
+			Animator[] anims = centerObject.transform.GetComponentsInChildren<Animator>();
+			if (anims.Length != 0) {
+				for (int i = 0; i < anims.Length; i++){
+					anims[i].speed = 1;
 				}
 			}
 			
