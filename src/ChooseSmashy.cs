@@ -302,9 +302,9 @@ public class ChooseSmashy : MonoBehaviour {
 				price.text = totalstring;
 			}
 			
-				Debug.Log("====>chooseSmashy.changeObjectGameObject=1111==="+i);
+				Debug.Log("====>ChooseSmashy.changeCenterObject==="+i);
 			if (GameManager.unlockedsmashies[i] && GameManager.smashyhearts[i] > 0) {
-				Debug.Log("====>ChooseSmashy.chageCenterObject==="+GameManager.smashies[i]);
+				Debug.Log("====>ChooseSmashy.changeCenterObject==="+GameManager.smashies[i]);
 				string t ="";
 				if (GameManager.smashies[i].Equals("Flamey")) {
 					t = "火焰";
@@ -759,7 +759,7 @@ public class ChooseSmashy : MonoBehaviour {
 	}
 
 	public void EvlalioBuyAllSuccess(String re){
-		Debug.Log("====>ChooseSmashy.EvlalioBuySuccess===="+re);
+		Debug.Log("====>ChooseSmashy.EvlalioBuyAllSuccess===="+re);
 		int playerid = PlayerPrefs.GetInt("zjzplayerid",0);
 		if(re.Equals("1")){
 			AudioManager.instance.playSound(buttonFX);
