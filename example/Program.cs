@@ -75,7 +75,7 @@ public static class Program {
 		c.menuScrollSFX = Clips("menuScroll", 1)[0];
 		c.buttonFX = Clips("button", 1)[0];
 		c.cash = Clips("cash", 1)[0];
-		c.sounds = Clips("smashy", 13);
+		c.sounds = Clips("smashy", GameManager.smashies.Length);
 		c.dunkeysounds = Clips("dunkey", 3);
 		GameObject hearts = Make("hearts", root);
 		c.hearts = Enumerable.Range(0, 5).Select(i => Make("heart", hearts).GetComponent<MeshRenderer>()).ToArray();

@@ -10,11 +10,11 @@ public static class GameManager {
 	public static int[] reversesort = { 0, 1, 2, 3, 4, 5, 6, 8, 9, 10, 11, 7, 12 };
 
 	public static bool[] unlockedsmashies = { true, false, false, false, false, false, false, false, false, false, false, false, false };
-	public static bool[] boughtsmashies = new bool[13];
-	public static int[] smashyhearts = Enumerable.Repeat(3, 13).ToArray();
-	public static int[] smashyMAXhearts = Enumerable.Repeat(3, 13).ToArray();
-	public static int[] smashylove = new int[13];
-	public static int[] activeChallenges = new int[13];
+	public static bool[] boughtsmashies = new bool[smashies.Length];
+	public static int[] smashyhearts = Enumerable.Repeat(3, smashies.Length).ToArray();
+	public static int[] smashyMAXhearts = Enumerable.Repeat(3, smashies.Length).ToArray();
+	public static int[] smashylove = new int[smashies.Length];
+	public static int[] activeChallenges = new int[smashies.Length];
 	// 0: the first-play tutorial has been shown
 	public static bool[] FLAGS = new bool[1];
 
